@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class GameTests {
+	// PathManager keeps its pool and instance in statics, so the scene is built once and shared.
+	// No test asks past segment 21, so its 16 panels a point never wrap round the pool of 500.
+	static BikeController bike = Program.BuildScene(0);
+	static PathManager path = PathManager.Instance;
+	
+	[Fact]
+	public void StartFillsThePoolAndWallsThePath() {
+		List<Transform> panels = typeof(PathManager).GetField("panels", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) as List<Transform>;
+		Assert.Equal(500, panels.Count);
+		Assert.All(panels, panel => Assert.Same(path.transform, panel.parent));
+		// The first ring stands round the first usable point, the seed at the origin
+		for (int j = 0; j != path.panelCount; j++) {
+			Assert.True(panels[j].renderer.enabled);
+			Assert.Equal(path.pathRadius, panels[j].position.magnitude, 3);
+		}
+	}
+	
+	[Fact]
+	public void PathGrowsAheadOfWhatIsAsked() {
+		// Points move on pointXStep in x, and the curve keeps even steps straight
+		Assert.Equal(195f, path.GetPosition(20, 0.5f).x, 2);
+		
+		// One more segment makes one more point, and its boost is listed
+		int boosts = PathManager.boosts.Count;
+		path.boostChance = 1;
+		Vector3 tangent = path.GetTangent(21, 0.5f);
+		Assert.Equal(boosts + 1, PathManager.boosts.Count);
+		Assert.Same(path.transform, PathManager.boosts[boosts].transform.parent);
+		Assert.Equal(1f, tangent.magnitude, 3);
+		
+		// Weight 0 eases straight from one point to the next
+		path.blendWeight = 0;
+		Vector3 middle = path.GetPosition(20, 0.5f);
+		AssertNear((path.GetPosition(20, 0) + path.GetPosition(20, 1)) * 0.5f, middle);
+		path.blendWeight = 0.5f;
+	}
+	
+	[Fact]
+	public void SplineMeetsItsMiddlePointsAndRefusesBadIndices() {
+		Spline spline = FivePoints();
+		AssertNear(new Vector3(10, 0, 0), spline.GetPosition(1, 0));
+		AssertNear(new Vector3(20, 10, 0), spline.GetPosition(1, 1));
+		// Weight 0.5 swings past the chord's middle; weight 0 meets it
+		AssertNear(new Vector3(15, 5.625f, 0), spline.GetPosition(1, 0.5f));
+		spline.BlendWeight = 0;
+		AssertNear(new Vector3(15, 5, 0), spline.GetPosition(1, 0.5f));
+		
+		Assert.Throws<UnityException>(() => spline.GetPoint(-1));
+		Assert.Throws<UnityException>(() => spline.GetPoint(5));
+		Assert.Throws<UnityException>(() => spline.GetPosition(0, 0));
+		Assert.Throws<UnityException>(() => spline.GetPosition(3, 0));
+		Assert.Throws<UnityException>(() => spline.GetTangent(5, 0));
+	}
+	
+	[Fact]
+	public void MouseSteersTheBikeAlongTheTube() {
+		Time.deltaTime = 0.25f;
+		Frame(3, 1);
+		Assert.Equal(new Vector2(3, 1), bike.steerInput);
+		// A quarter of the first segment on, and steered off the centre line
+		Vector3 centre = path.GetPosition(1, 0.25f * bike.speed);
+		Assert.Equal(Math.Sqrt(10) * bike.steerSpeed, (bike.transform.position - centre).magnitude, 3);
+		
+		Frame(0, 0);
+		Assert.True(bike.transform.position.x > centre.x);
+	}
+	
+	static void Frame(float mouseX, float mouseY) {
+		Input.axes["Mouse X"] = mouseX;
+		Input.axes["Mouse Y"] = mouseY;
+		bike.gameObject.SendMessage("Update");
+	}
+	
+	static Spline FivePoints() {
+		Spline spline = new Spline();
+		spline.AddPoint(new Vector3(0, 0, 0));
+		spline.AddPoint(new Vector3(10, 0, 0));
+		spline.AddPoint(new Vector3(20, 10, 0));
+		spline.AddPoint(new Vector3(30, 0, 0));
+		spline.AddPoint(new Vector3(40, 0, 0));
+		return spline;
+	}
+	
+	static void AssertNear(Vector3 expected, Vector3 actual) {
+		Assert.True((expected - actual).magnitude < 1e-3f, actual + " is not " + expected);
+	}
+}
