@@ -104,9 +104,8 @@ public class PathManager : MonoBehaviour {
 				// one point before and two after.
 				Vector3 clutterPos = pathSpline.GetPosition(pathSpline.NumPoints() - 3, clutterInterp);
 				Vector3 clutterTang = pathSpline.GetTangent(pathSpline.NumPoints() - 3, clutterInterp);
-				// This cross product is not normalized, so the clutter offset shrinks as the
-				// tangent tilts away from horizontal.
 				Vector3 clutterVerticalVector = Vector3.Cross(Vector3.up, clutterTang);
+				clutterVerticalVector.Normalize();
 				clutterVerticalVector = Quaternion.AngleAxis(Random.value * 360, clutterTang) * clutterVerticalVector;
 				clutterPos += clutterVerticalVector * (pathRadius + clutterPrefab.localScale.x);
 				
@@ -116,7 +115,7 @@ public class PathManager : MonoBehaviour {
 		}
 		
 		// Create boosts
-		if (Random.value < boostChance) {
+		if (pathSpline.NumPoints() >= 4 && Random.value < boostChance) {
 			float boostInterp = Random.value;
 			Vector3 boostPos = pathSpline.GetPosition(pathSpline.NumPoints() - 3, boostInterp);
 			Vector3 boostTang = pathSpline.GetTangent(pathSpline.NumPoints() - 3, boostInterp);

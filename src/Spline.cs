@@ -116,8 +116,8 @@ public class Spline {
 	}
 	
 	public void DebugDraw(int resolution = 20) {
-        for (int i = 0, iEnd = points.Count; i != iEnd; i++) {
-            // Index 0 and the last two indices throw inside GetPosition.
+        for (int i = 1, iEnd = points.Count - 2; i < iEnd; i++) {
+            // GetPosition accepts indices 1 to Count-3.
             Debug.DrawRay(GetPoint(i), GetTangent(i, 0));
         }
 	}

@@ -7,8 +7,9 @@ using Xunit;
 
 public class GameTests {
 	// PathManager keeps its pool and instance in statics, so the scene is built once and shared.
-	// No test asks past segment 21, so its 16 panels a point never wrap round the pool of 500.
-	static BikeController bike = Program.BuildScene(0);
+	// Every point gets a boost, the first ones in Awake too. The tests make fewer than 30 points,
+	// so their 16 panels a point never wrap round the pool of 500.
+	static BikeController bike = Program.BuildScene(1);
 	static PathManager path = PathManager.Instance;
 	
 	[Fact]
@@ -21,26 +22,61 @@ public class GameTests {
 			Assert.True(panels[j].renderer.enabled);
 			Assert.Equal(path.pathRadius, panels[j].position.magnitude, 3);
 		}
+		Assert.NotEmpty(PathManager.boosts);
+		Assert.All(PathManager.boosts, boost => Assert.Same(path.transform, boost.transform.parent));
 	}
 	
 	[Fact]
 	public void PathGrowsAheadOfWhatIsAsked() {
 		// Points move on pointXStep in x, and the curve keeps even steps straight
-		Assert.Equal(195f, path.GetPosition(20, 0.5f).x, 2);
+		int last = NumPoints() - 1;
+		Assert.Equal(10 * (last - 1) + 5f, path.GetPosition(last, 0.5f).x, 2);
 		
 		// One more segment makes one more point, and its boost is listed
 		int boosts = PathManager.boosts.Count;
-		path.boostChance = 1;
-		Vector3 tangent = path.GetTangent(21, 0.5f);
+		Vector3 tangent = path.GetTangent(last + 1, 0.5f);
 		Assert.Equal(boosts + 1, PathManager.boosts.Count);
-		Assert.Same(path.transform, PathManager.boosts[boosts].transform.parent);
 		Assert.Equal(1f, tangent.magnitude, 3);
 		
 		// Weight 0 eases straight from one point to the next
 		path.blendWeight = 0;
-		Vector3 middle = path.GetPosition(20, 0.5f);
-		AssertNear((path.GetPosition(20, 0) + path.GetPosition(20, 1)) * 0.5f, middle);
+		Vector3 middle = path.GetPosition(last, 0.5f);
+		AssertNear((path.GetPosition(last, 0) + path.GetPosition(last, 1)) * 0.5f, middle);
 		path.blendWeight = 0.5f;
+	}
+	
+	// Marks each clutter placed once it is added to the prefab
+	class Placed : MonoBehaviour {
+		public static List<Transform> all = new List<Transform>();
+		
+		void Awake() {
+			all.Add(transform);
+		}
+	}
+	
+	[Fact]
+	public void ClutterStandsOutsideTheWalls() {
+		// A narrow tube, so that no bend of the path comes as near as the clutter
+		Transform clutter = path.clutterPrefabs[0];
+		clutter.gameObject.AddComponent(typeof(Placed));
+		clutter.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+		path.pathRadius = 2;
+		int first = NumPoints() - 3;
+		path.GetPosition(first + 6, 0);
+		path.pathRadius = 10;
+		
+		List<Vector3> centreLine = new List<Vector3>();
+		for (int i = first; i <= first + 6; i++) {
+			for (int k = 0; k <= 100; k++)
+				centreLine.Add(path.GetPosition(i, k / 100f));
+		}
+		Assert.NotEmpty(Placed.all);
+		foreach (Transform placed in Placed.all) {
+			float nearest = float.MaxValue;
+			foreach (Vector3 point in centreLine)
+				nearest = Math.Min(nearest, (placed.position - point).magnitude);
+			Assert.True(nearest >= 2, placed.position + " stands " + nearest + " from the centre line");
+		}
 	}
 	
 	[Fact]
@@ -61,6 +97,19 @@ public class GameTests {
 	}
 	
 	[Fact]
+	public void DebugDrawDrawsARayForEachSegment() {
+		StringWriter drawn = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(drawn);
+		try {
+			FivePoints().DebugDraw();
+		} finally {
+			Console.SetOut(console);
+		}
+		Assert.Equal(2, drawn.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+	}
+	
+	[Fact]
 	public void MouseSteersTheBikeAlongTheTube() {
 		Time.deltaTime = 0.25f;
 		Frame(3, 1);
@@ -71,6 +120,12 @@ public class GameTests {
 		
 		Frame(0, 0);
 		Assert.True(bike.transform.position.x > centre.x);
+	}
+	
+	// The points the path holds so far
+	static int NumPoints() {
+		Spline spline = typeof(PathManager).GetField("pathSpline", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(path) as Spline;
+		return spline.NumPoints();
 	}
 	
 	static void Frame(float mouseX, float mouseY) {
