@@ -19,10 +19,11 @@ public class Matrix {
 	public static Matrix StupidMultiply(Matrix a, Matrix b) {
 		int rows = a.values.GetLength(0);
 		int cols = b.values.GetLength(1);
+		int inner = b.values.GetLength(0);
 		Matrix product = ZeroMatrix(rows, cols);
 		for (int i = 0; i != rows; i++) {
 			for (int j = 0; j != cols; j++) {
-				for (int k = 0; k != b.values.GetLength(0); k++)
+				for (int k = 0; k != inner; k++)
 					product[i, j] += a[i, k] * b[k, j];
 			}
 		}
