@@ -30,8 +30,8 @@ public class PathManager : MonoBehaviour {
 	            instance = FindObjectOfType(typeof(PathManager)) as PathManager;
 	        }
 	        if (!instance) {
-	        	GameObject GOBlock = new GameObject("PathManager");
-	            instance = GOBlock.AddComponent(typeof(PathManager)) as PathManager;
+	        	GameObject pathObject = new GameObject("PathManager");
+	            instance = pathObject.AddComponent(typeof(PathManager)) as PathManager;
 	        }
 	        
 	        return instance;
