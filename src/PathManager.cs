@@ -21,7 +21,7 @@ public class PathManager : MonoBehaviour {
 	
 	static PathManager instance = null;
 	public static List<Boost> boosts = new List<Boost>();
-	static List<Transform> panels = new List<Transform>(500);
+	List<Transform> panels = new List<Transform>(500);
 	
 	
 	public static PathManager Instance {
@@ -43,13 +43,15 @@ public class PathManager : MonoBehaviour {
 	}
 	
 	void Awake() {
-		// Loops to Capacity, not Count, so the static list's initial capacity of 500 sets the pool
-		// size; a second Awake would add more.
+		// Loops to Capacity, not Count, so the list's initial capacity of 500 sets the pool size.
 		for (int x = 0; x != panels.Capacity; x++) {
 			panels.Add(Instantiate(panelPrefab) as Transform);
 			panels[x].parent = transform;
 			panels[x].renderer.enabled = false;
 		}	
+		
+		// The first segments take the inspector's weight too
+		pathSpline.BlendWeight = blendWeight;
 		
 		// Two seed points at the origin give GetPosition a valid "last" point before the first
 		// real segment.

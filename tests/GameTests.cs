@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class GameTests {
-	// PathManager keeps its pool and instance in statics, so the scene is built once and shared.
+	// PathManager keeps its instance and boosts in statics, so the scene is built once and shared.
 	// Every point gets a boost, the first ones in Awake too. The tests make fewer than 30 points,
 	// so their 16 panels a point never wrap round the pool of 500.
 	static BikeController bike = Program.BuildScene(1);
@@ -14,7 +15,12 @@ public class GameTests {
 	
 	[Fact]
 	public void StartFillsThePoolAndWallsThePath() {
-		List<Transform> panels = typeof(PathManager).GetField("panels", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) as List<Transform>;
+		List<Transform> panels = typeof(PathManager).GetField("panels", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(path) as List<Transform>;
+		// A second scene wakes a pool of its own and leaves this one be
+		Thread second = new Thread(() => Program.BuildScene(0));
+		second.IsBackground = true;
+		second.Start();
+		Assert.True(second.Join(10000), "the second scene never woke");
 		Assert.Equal(500, panels.Count);
 		Assert.All(panels, panel => Assert.Same(path.transform, panel.parent));
 		// The first ring stands round the first usable point, the seed at the origin
